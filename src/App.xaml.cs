@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ResizableGraphInWPF
+{
+    public partial class App : Application
+    {
+    }
+}
